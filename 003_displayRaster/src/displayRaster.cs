@@ -120,6 +120,7 @@ namespace displayRaster
 				if(rasterFileName !=null)
 				{
 					this.picChart.Image = System.Drawing.Image.FromFile(fileName);
+					this.picChart.Size = this.picChart.Image.Size;
 					this.picChart.Enabled = true;
 					this.picChart.Show();
 					imWidth = picChart.Image.Width;

@@ -1,0 +1,54 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace RasterChart2BSB.Tests
+{
+    public class RasterTests
+    {
+        internal static string SaveImage(int width, int height)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "raster" + width + "x" + height + ".png");
+            using (Bitmap image = new Bitmap(width, height))
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.Clear(Color.White);
+                g.FillRectangle(Brushes.Red, 0, 0, width / 2, height / 2);
+                g.FillRectangle(Brushes.Blue, width / 2, height / 2, width / 2, height / 2);
+                image.Save(file, ImageFormat.Png);
+            }
+            return file;
+        }
+
+        [Fact]
+        public void Main_window_opens_with_its_icon()
+        {
+            using (RasterChart2bsb form = new RasterChart2bsb())
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.True(form.Visible);
+                Assert.Equal(16, form.Icon.Width);
+            }
+        }
+
+        [Fact]
+        public void A_position_in_the_view_is_an_image_pixel()
+        {
+            using (Form host = new Form())
+            {
+                displayRaster.displayRaster view = new displayRaster.displayRaster();
+                host.Controls.Add(view);
+                host.Show();
+                view.LoadImage(SaveImage(1600, 1200));
+                view.MoveRaster(new int[] { 100000, 100000 });
+                view.displayCrossSurroundedInMiddle(1);
+                int[] pos = view.GetImagePosition();
+                Assert.InRange(pos[0], 1600 - view.Width, 1599);
+                Assert.InRange(pos[1], 1200 - view.Height, 1199);
+            }
+        }
+    }
+}
