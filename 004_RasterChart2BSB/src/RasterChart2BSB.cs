@@ -1121,6 +1121,7 @@ namespace RasterChart2BSB
 					// Deleting the last point moves numPoint back one. The flag stops the handler
 					// from writing the form into the removed slot.
 					nbPoint--;
+					myRecordedCoordinates[nbPoint] = new Coordinates.Coordinates(null, null);
 					this.hasBeenValidate = true;
 					this.numPointOldPosition = nbPoint;
 					this.numPoint.Value = nbPoint;
