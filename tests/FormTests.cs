@@ -86,9 +86,13 @@ namespace RasterChart2BSB.Tests
                 Assert.Equal("48°20'", Find<TextBox>(form, "tbLat").Text);
                 Assert.Equal(200, Find<NumericUpDown>(form, "numPixX").Value);
 
+                // Point 1 corrected: it is checked against point 2, not against its old self.
+                Find<TextBox>(form, "tbLat").Text = "48 25";
                 Find<NumericUpDown>(form, "numPoint").Value = 2;
                 Assert.Equal("47°50'", Find<TextBox>(form, "tbLat").Text);
                 Assert.Equal(1000, Find<NumericUpDown>(form, "numPixY").Value);
+                Find<NumericUpDown>(form, "numPoint").Value = 1;
+                Assert.Equal("48°25'", Find<TextBox>(form, "tbLat").Text);
             }
         }
 

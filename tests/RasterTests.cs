@@ -4,6 +4,9 @@ using System.IO;
 using System.Windows.Forms;
 using Xunit;
 
+// The forms and the image files the tests share are used one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace RasterChart2BSB.Tests
 {
     public class RasterTests

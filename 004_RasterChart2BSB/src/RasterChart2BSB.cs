@@ -1268,6 +1268,9 @@ namespace RasterChart2BSB
 								if (myRecordedCoordinates[i].GetLatitude() == null && 
 									myRecordedCoordinates[i].GetLongitude() == null)
 									break;
+								// The slot being left holds the edited point itself.
+								if (i == numPointOldPosition - 1)
+									continue;
 								valid2 = coord.VerifCorrespondence(myRecordedCoordinates[i]);
 								if (!valid2)
 									break;
