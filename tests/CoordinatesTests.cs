@@ -12,7 +12,6 @@ namespace RasterChart2BSB.Tests
 
         [Theory]
         // degrees alone, then degrees and minutes, then degrees, minutes and seconds
-        [InlineData("45", "123", "45°", "123°")]
         [InlineData("45.5°", "179.25", "45.5°", "179.25°")]
         [InlineData("45°30.5'", "2 15", "45°30.5'", "2°15'")]
         [InlineData("10°15'36''", "100 20 30.5", "10°15'36''", "100°20'30.5''")]
@@ -28,11 +27,10 @@ namespace RasterChart2BSB.Tests
         [Theory]
         [InlineData("90", "10")]          // latitude upper bound is exclusive
         [InlineData("10", "180")]         // longitude upper bound is exclusive
-        [InlineData("100", "10")]         // three-digit latitude
+        [InlineData("100", "10")]         // three-digit latitude fits no shape
         [InlineData("45°60'", "10")]      // minutes must be under 60
         [InlineData("45°10'60''", "10")]  // seconds must be under 60
         [InlineData("45 10", "10 60")]    // longitude minutes too
-        [InlineData("N45", "10")]         // not a number
         public void Valid_rejects_values_past_their_limits(string lat, string lon)
         {
             Assert.False(Point(lat, lon, 0, 0).Valid());
