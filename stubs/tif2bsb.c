@@ -77,13 +77,20 @@ static int build_palette(const uint32_t *raster, size_t npix, unsigned char *ind
     return count;
 }
 
-/* Writes value as 7-bit groups, most significant first, high bit set on all but the last. */
+/* Writes the 7-bit groups top..0 of value, high bit set on all but the last. */
+static void put_groups(FILE *out, unsigned long value, int top)
+{
+    int g;
+    for (g = top; g >= 0; g--)
+        fputc((int)(((value >> (7 * g)) & 0x7f) | (g > 0 ? 0x80 : 0)), out);
+}
+
+/* Writes value as 7-bit groups, most significant first. */
 static void put_varint(FILE *out, unsigned long value)
 {
-    int groups = 0, g;
+    int groups = 0;
     while ((value >> (7 * (groups + 1))) != 0) groups++;
-    for (g = groups; g >= 0; g--)
-        fputc((int)(((value >> (7 * g)) & 0x7f) | (g > 0 ? 0x80 : 0)), out);
+    put_groups(out, value, groups);
 }
 
 /* Writes one run: colour in the top bits of the first byte, then the run length minus 1. */
@@ -91,11 +98,10 @@ static void put_run(FILE *out, int color, int bits, unsigned long length)
 {
     unsigned long value = length - 1;
     int mask = (1 << (7 - bits)) - 1;
-    int extra = 0, g;
+    int extra = 0;
     while ((value >> (7 * extra)) > (unsigned long)mask) extra++;
     fputc((color << (7 - bits)) | (int)(value >> (7 * extra)) | (extra > 0 ? 0x80 : 0), out);
-    for (g = extra - 1; g >= 0; g--)
-        fputc((int)(((value >> (7 * g)) & 0x7f) | (g > 0 ? 0x80 : 0)), out);
+    put_groups(out, value, extra - 1);
 }
 
 static void put_uint32(FILE *out, unsigned long value)
