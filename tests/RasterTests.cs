@@ -25,6 +25,16 @@ namespace RasterChart2BSB.Tests
             return file;
         }
 
+        // A raster view shown in host, with a width x height image loaded.
+        internal static displayRaster.displayRaster ShowImage(Form host, int width, int height)
+        {
+            displayRaster.displayRaster view = new displayRaster.displayRaster();
+            host.Controls.Add(view);
+            host.Show();
+            view.LoadImage(SaveImage(width, height));
+            return view;
+        }
+
         [Fact]
         public void Main_window_opens_with_its_icon()
         {
@@ -42,10 +52,7 @@ namespace RasterChart2BSB.Tests
         {
             using (Form host = new Form())
             {
-                displayRaster.displayRaster view = new displayRaster.displayRaster();
-                host.Controls.Add(view);
-                host.Show();
-                view.LoadImage(SaveImage(1600, 1200));
+                displayRaster.displayRaster view = ShowImage(host, 1600, 1200);
                 view.MoveRaster(new int[] { 100000, 100000 });
                 view.displayCrossSurroundedInMiddle(1);
                 int[] pos = view.GetImagePosition();

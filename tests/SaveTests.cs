@@ -28,10 +28,7 @@ namespace RasterChart2BSB.Tests
         {
             using (Form host = new Form())
             {
-                displayRaster.displayRaster view = new displayRaster.displayRaster();
-                host.Controls.Add(view);
-                host.Show();
-                view.LoadImage(RasterTests.SaveImage(40, 30));
+                displayRaster.displayRaster view = RasterTests.ShowImage(host, 40, 30);
                 BSBFile.BSBFile chart = Chart(view.GetImageWidth(), view.GetImageHeight());
                 string header = chart.WriteTemplateKap();
                 string kap = Path.Combine(Path.GetTempPath(), "saved.kap");
