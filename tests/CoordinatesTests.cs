@@ -15,6 +15,9 @@ namespace RasterChart2BSB.Tests
         [InlineData("45.5°", "179.25", "45.5°", "179.25°")]
         [InlineData("45°30.5'", "2 15", "45°30.5'", "2°15'")]
         [InlineData("10°15'36''", "100 20 30.5", "10°15'36''", "100°20'30.5''")]
+        // and the same with signs and spaces mixed
+        [InlineData("45°30 15", "100 20'30''", "45°30'15''", "100°20'30''")]
+        [InlineData("45 30'15''", "100°20 30", "45°30'15''", "100°20'30''")]
         public void Valid_accepts_the_three_shapes_and_rewrites_them(string lat, string lon,
             string canonicalLat, string canonicalLon)
         {

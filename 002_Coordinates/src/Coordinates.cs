@@ -25,7 +25,7 @@ namespace Coordinates
         public Coordinates(string longit, string lat, string longitRef, string latRef, int pixX, int pixY)
         {
             NumberFormatInfo nfi = CultureInfo.CurrentCulture.NumberFormat;
-            separator = nfi.CurrencyDecimalSeparator;
+            separator = nfi.NumberDecimalSeparator;
             this.longitude = longit;
             this.latitude = lat;
             this.longitudeRef = longitRef;
@@ -154,9 +154,9 @@ namespace Coordinates
                 {
                     tableauDeg = point.Split('°');
                     string[] tableauMinSec = new string[1];
-                    // For "30'15''" this split gives ["30","15","",""], so the seconds value is
-                    // always at index 1.
-                    tableauMinSec = tableauDeg[1].Split('\'');
+                    // For "30'15''" this split gives ["30","15","",""] and for "30 15" ["30","15"],
+                    // so the seconds value is always at index 1.
+                    tableauMinSec = tableauDeg[1].Split('\'', ' ');
 
                     Console.WriteLine(tableau[0]);
                     Console.WriteLine(tableau[1]);
@@ -165,7 +165,7 @@ namespace Coordinates
                     tableau[1] = tableauMinSec[0];
                     tableau[2] = tableauMinSec[1];
                 }
-                else tableau = point.Split(' ');
+                else tableau = point.Split(new char[] {' ', '\''}, 3);
 
                 try
                 {
@@ -252,13 +252,13 @@ namespace Coordinates
                 {
                     tableauDeg = point.Split('°');
                     string[] tableauMinSec = new string[1];
-                    tableauMinSec = tableauDeg[1].Split('\'');
+                    tableauMinSec = tableauDeg[1].Split('\'', ' ');
 
                     tableau[0] = tableauDeg[0];
                     tableau[1] = tableauMinSec[0];
                     tableau[2] = tableauMinSec[1];
                 }
-                else tableau = point.Split(' ');
+                else tableau = point.Split(new char[] {' ', '\''}, 3);
 
                 try
                 {
