@@ -45,10 +45,12 @@ namespace BSBFile
 
         public string WriteTemplateKap()
         {
-            // GetTempFileName creates an empty .tmp file. The .kap path is a different name, so
-            // that .tmp file stays on disk. The caller owns the returned .kap file and is
-            // responsible for deleting it.
-            string tempFileName = System.IO.Path.ChangeExtension(System.IO.Path.GetTempFileName(), ".kap");
+            // GetTempFileName creates an empty .tmp file, which is deleted once its name has given
+            // the .kap path. The caller owns the returned .kap file and is responsible for
+            // deleting it.
+            string tmpFileName = System.IO.Path.GetTempFileName();
+            string tempFileName = System.IO.Path.ChangeExtension(tmpFileName, ".kap");
+            System.IO.File.Delete(tmpFileName);
 
             using (System.IO.TextWriter writer = new System.IO.StreamWriter(tempFileName))
             {
