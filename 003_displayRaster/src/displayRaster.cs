@@ -48,6 +48,7 @@ namespace displayRaster
 			{
 				components.Dispose();
 			}
+			if(disposing && g != null) g.Dispose();
 			base.Dispose(disposing);
 		}
 
@@ -113,13 +114,17 @@ namespace displayRaster
             // g draws directly on the screen, so anything drawn with it is lost on the next
             // Refresh.
             this.Visible = true;
+			if(g != null) g.Dispose();
 			g = picChart.CreateGraphics();
 			try 
 			{
 				rasterFileName = fileName;
 				if(rasterFileName !=null)
 				{
+					// The earlier image is released once the new one has loaded.
+					System.Drawing.Image oldImage = this.picChart.Image;
 					this.picChart.Image = System.Drawing.Image.FromFile(fileName);
+					if(oldImage != null) oldImage.Dispose();
 					this.picChart.Size = this.picChart.Image.Size;
 					this.picChart.Enabled = true;
 					this.picChart.Show();
@@ -169,6 +174,7 @@ namespace displayRaster
 			// Refresh clears earlier drawing, so only one marker set stays on screen until the
 			// next draw call.
 			this.picChart.Refresh();
+			g.Dispose();
 			g = this.picChart.CreateGraphics();
 			pos[0] = e.X;
 			pos[1] = e.Y;
@@ -227,30 +233,40 @@ namespace displayRaster
 				SolidBrush drawBrush = new SolidBrush(Color.Red);
 				Font drawFont = new Font("Arial",16);
 				g.DrawString(val.ToString(), drawFont, drawBrush,x-35,y-35);
+				drawFont.Dispose();
+				drawBrush.Dispose();
 			}
 			else if(x > imWidth - 40 && y < 40)
 			{
 				SolidBrush drawBrush = new SolidBrush(Color.Red);
 				Font drawFont = new Font("Arial",16);
 				g.DrawString(val.ToString(), drawFont, drawBrush,x-25,y+20);
+				drawFont.Dispose();
+				drawBrush.Dispose();
 			}
 			else if(x > imWidth - 40)
 			{
 				SolidBrush drawBrush = new SolidBrush(Color.Red);
 				Font drawFont = new Font("Arial",16);
 				g.DrawString(val.ToString(), drawFont, drawBrush,x-20,y+20);
+				drawFont.Dispose();
+				drawBrush.Dispose();
 			}
 			else if(y > imHeight - 40)
 			{
 				SolidBrush drawBrush = new SolidBrush(Color.Red);
 				Font drawFont = new Font("Arial",16);
 				g.DrawString(val.ToString(), drawFont, drawBrush,x+15,y-30);
+				drawFont.Dispose();
+				drawBrush.Dispose();
 			}
 			else
 			{
 				SolidBrush drawBrush = new SolidBrush(Color.Red);
 				Font drawFont = new Font("Arial",16);
 				g.DrawString(val.ToString(), drawFont, drawBrush,x+15,y+15);
+				drawFont.Dispose();
+				drawBrush.Dispose();
 			}
 		}
 		
