@@ -933,6 +933,11 @@ namespace RasterChart2BSB
 						this.numDrawing.Value = displayRaster.GetImageDpi();						
 						this.numDrawing.Enabled = false;
 					}
+					else
+					{
+						this.numDrawing.Maximum = 1000;
+						this.numDrawing.Enabled = true;
+					}
 					this.tbSourceFile.Text=openImageFile.FileName;
 					this.gbChartInfo.Enabled = true;
 					this.gbGeoReferencing.Enabled = true;
@@ -989,6 +994,12 @@ namespace RasterChart2BSB
 						catch (Exception ex)
 						{
 							MessageBox.Show(ex.Message);
+						}
+						// The point after the last slot has nowhere to be stored.
+						if (nbPoint == MAXPOINT)
+						{
+							MessageBox.Show(this, "You can't have more than " + MAXPOINT + " points");
+							return;
 						}
 						
 						this.hasBeenValidate = true;
@@ -1074,10 +1085,10 @@ namespace RasterChart2BSB
 					this.numPixY.Value = chunkSize[1];
 					this.hasBeenClicked = false;
 				}
-				this.displayRaster.displayCrossSurrounded(Convert.ToInt16(this.numPixX.Value),
-					Convert.ToInt16(this.numPixY.Value), Convert.ToInt16(this.numPoint.Value));
-				this.displayRaster.displayNumber(Convert.ToInt16(this.numPixX.Value),
-					Convert.ToInt16(this.numPixY.Value), Convert.ToInt16(this.numPoint.Value));
+				this.displayRaster.displayCrossSurrounded(Convert.ToInt32(this.numPixX.Value),
+					Convert.ToInt32(this.numPixY.Value), Convert.ToInt16(this.numPoint.Value));
+				this.displayRaster.displayNumber(Convert.ToInt32(this.numPixX.Value),
+					Convert.ToInt32(this.numPixY.Value), Convert.ToInt16(this.numPoint.Value));
 				this.displayRaster.DisplayPoints(this.myRecordedCoordinates, Convert.ToInt16(this.numPoint.Value)-1);
 			}
 			catch (Exception ex)
@@ -1181,10 +1192,8 @@ namespace RasterChart2BSB
 
 		private void btSaveAS_Click(object sender, System.EventArgs e)
 		{
-			// Pixel values here go through Convert.ToInt16, which throws OverflowException above
-			// 32767.
 			Coordinates.Coordinates coord = new Coordinates.Coordinates(this.tbLong.Text, this.tbLat.Text, this.cbEW.Text, this.cbNS.Text,
-				Convert.ToInt16(this.numPixX.Value), Convert.ToInt16(this.numPixY.Value));
+				Convert.ToInt32(this.numPixX.Value), Convert.ToInt32(this.numPixY.Value));
 			bool valid = coord.Valid();
 			if (valid)
 			{
@@ -1228,7 +1237,8 @@ namespace RasterChart2BSB
 					{
 						MessageBox.Show(ex.ToString(),"Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					}
-					File.Delete(nameKap);
+					if (nameKap != null)
+						File.Delete(nameKap);
 				}
 			}
 			else
@@ -1331,7 +1341,7 @@ namespace RasterChart2BSB
 		{
 			bool valid = true;
 			string message = "You have to complete these data : \n";
-			if (this.tbName.Text == null)
+			if (this.tbName.Text == "")
 			{
 				valid = false;
 				message += "- Chart Name\n";
@@ -1342,7 +1352,7 @@ namespace RasterChart2BSB
 				valid = false;
 				message += "- Incorrect Chart Number Format\n";
 			}
-			if (this.tbScale.Text == null || !Regex.IsMatch(this.tbScale.Text,@"[\d]+"))
+			if (this.tbScale.Text == null || !Regex.IsMatch(this.tbScale.Text,@"^[\d]+$"))
 			{
 				valid = false;
 				message += "- Scale\n";
@@ -1367,7 +1377,7 @@ namespace RasterChart2BSB
 				valid = false;
 				message += "- Drawing Units";
 			}
-			if (this.tbEdition.Text != "" && !Regex.IsMatch(this.tbEdition.Text, @"[\d]{2}/[\d]{2}/[\d]{2,4}"))
+			if (this.tbEdition.Text != "" && !Regex.IsMatch(this.tbEdition.Text, @"^[\d]{2}/[\d]{2}/[\d]{2,4}$"))
 			{
 				valid = false;
 				message += "- Edition";
