@@ -3,10 +3,8 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Coordinates;
-using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Data.SqlClient;
 using System.Runtime.InteropServices;
 
 namespace displayRaster
