@@ -817,20 +817,20 @@ namespace RasterChart2BSB
 			{
 				Application.Run(new RasterChart2bsb());
 			}
-			catch (OutOfMemoryException lem)
+			catch (OutOfMemoryException memoryEx)
 			{
-				MessageBox.Show(lem.GetType()+"\nYour image is too large for this memory", "Fatal Error",
+				MessageBox.Show(memoryEx.GetType()+"\nYour image is too large for this memory", "Fatal Error",
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
-			catch (System.ComponentModel.Win32Exception w32lem)
+			catch (System.ComponentModel.Win32Exception win32Ex)
 			{
-				System.ComponentModel.Win32Exception w32em = 
+				System.ComponentModel.Win32Exception unspecifiedError = 
 					new System.ComponentModel.Win32Exception(unchecked((int) 0x80004005));
-				MessageBox.Show(w32em.Message+"\n"+
-					w32em.ErrorCode+"\n"+
-					w32em.HelpLink+"\n"+
-					w32lem.ErrorCode+"\n"+
-					w32em.Source+"\nYour image is too large.",
+				MessageBox.Show(unspecifiedError.Message+"\n"+
+					unspecifiedError.ErrorCode+"\n"+
+					unspecifiedError.HelpLink+"\n"+
+					win32Ex.ErrorCode+"\n"+
+					unspecifiedError.Source+"\nYour image is too large.",
 					"Fatal Error",
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
@@ -941,12 +941,12 @@ namespace RasterChart2BSB
 					this.tbSourceFile.Text=openImageFile.FileName;
 					this.gbChartInfo.Enabled = true;
 					this.gbGeoReferencing.Enabled = true;
-					this.tbName.Text = Path.GetFileNameWithoutExtension(openImageFile.FileName.ToString());
+					this.tbName.Text = Path.GetFileNameWithoutExtension(openImageFile.FileName);
 				}
 			}
-			catch (OutOfMemoryException lem)
+			catch (OutOfMemoryException memoryEx)
 			{
-				MessageBox.Show(lem.GetType().ToString()+"\nCan't open it\n" +
+				MessageBox.Show(memoryEx.GetType().ToString()+"\nCan't open it\n" +
 					"If your chart is a .gif, convert it in .png "+
 					" with XnView and retry", "Fatal Error", MessageBoxButtons.OK, 
 					MessageBoxIcon.Error);
@@ -1012,11 +1012,10 @@ namespace RasterChart2BSB
 						// position becomes the pixel default for the new point.
 						this.displayRaster.displayCrossSurroundedInMiddle(nbPoint);
 						this.displayRaster.DisplayPoints(this.myRecordedCoordinates, Convert.ToInt16(this.numPoint.Value)-1);
-						int [] chunkSize=new int[2];
-						chunkSize = this.displayRaster.GetImagePosition();
+						int[] pixelPos = this.displayRaster.GetImagePosition();
 						this.hasBeenClicked = true;
-						this.numPixX.Value = chunkSize[0];
-						this.numPixY.Value = chunkSize[1];
+						this.numPixX.Value = pixelPos[0];
+						this.numPixY.Value = pixelPos[1];
 						this.hasBeenClicked = false;
 						if (nbPoint >= 2)
 						{
@@ -1046,13 +1045,12 @@ namespace RasterChart2BSB
 				this.gbCoordinatePixel.Enabled = true;
 				this.displayRaster.Enabled = true;
 				this.displayRaster.displayCrossSurroundedInMiddle(nbPoint);
-				int [] chunkSize=new int[2];
-				chunkSize = this.displayRaster.GetImagePosition();
+				int[] pixelPos = this.displayRaster.GetImagePosition();
 				this.hasBeenClicked = true;
 				try
 				{
-					this.numPixX.Value = chunkSize[0];
-					this.numPixY.Value = chunkSize[1];
+					this.numPixX.Value = pixelPos[0];
+					this.numPixY.Value = pixelPos[1];
 				}
 				catch (Exception ex)
 				{
@@ -1072,8 +1070,7 @@ namespace RasterChart2BSB
 				return;
 			numPixX.Enabled = true;
 			numPixY.Enabled = true;
-			int [] chunkSize=new int[2];
-			chunkSize = this.displayRaster.GetImagePosition();
+			int[] pixelPos = this.displayRaster.GetImagePosition();
 			try
 			{
 				// The clicked image position is copied into the pixel fields only when
@@ -1081,8 +1078,8 @@ namespace RasterChart2BSB
 				// values.
 				if (!this.displayRaster.GetLocation()){
 					this.hasBeenClicked = true;
-					this.numPixX.Value = chunkSize[0];
-					this.numPixY.Value = chunkSize[1];
+					this.numPixX.Value = pixelPos[0];
+					this.numPixY.Value = pixelPos[1];
 					this.hasBeenClicked = false;
 				}
 				this.displayRaster.displayCrossSurrounded(Convert.ToInt32(this.numPixX.Value),
@@ -1143,16 +1140,15 @@ namespace RasterChart2BSB
 				this.tbLong.Text = myRecordedCoordinates[Convert.ToInt16(numPoint.Value)-1].GetLongitude();
 				this.cbNS.Text = myRecordedCoordinates[Convert.ToInt16(this.numPoint.Value)-1].GetRefLat();
 				this.cbEW.Text = myRecordedCoordinates[Convert.ToInt16(this.numPoint.Value)-1].GetRefLong();
-				int [] chunkSize=new int[2];
-				chunkSize = myRecordedCoordinates[Convert.ToInt16(this.numPoint.Value)-1].GetPos();
-				this.numPixX.Value = chunkSize[0];
-				this.numPixY.Value = chunkSize[1];
+				int[] pixelPos = myRecordedCoordinates[Convert.ToInt16(this.numPoint.Value)-1].GetPos();
+				this.numPixX.Value = pixelPos[0];
+				this.numPixY.Value = pixelPos[1];
 				if (nbPoint < 2)
 				{
 					this.btSaveAS.Enabled = false;
 				}
 				this.displayRaster.MoveRaster(myRecordedCoordinates[Convert.ToInt16(this.numPoint.Value)-1].GetPos());
-				this.displayRaster.displayCrossSurrounded(chunkSize[0], chunkSize[1], Convert.ToInt16(this.numPoint.Value));
+				this.displayRaster.displayCrossSurrounded(pixelPos[0], pixelPos[1], Convert.ToInt16(this.numPoint.Value));
 				this.displayRaster.DisplayPoints(this.myRecordedCoordinates, Convert.ToInt16(this.numPoint.Value)-1);
 			}
 			else
@@ -1200,36 +1196,36 @@ namespace RasterChart2BSB
 				// The form for the current point is stored before saving, so edits not yet
 				// committed by switching points go into the file.
 				myRecordedCoordinates[Convert.ToInt16(numPoint.Value)-1] = coord;
-				BSBFile.BSBFile difile;
-				string name;
-				string nameFile = null;
-				string nameKap = null;
+				BSBFile.BSBFile bsbFile;
+				string kapFile;
+				string tifFile = null;
+				string headerKapFile = null;
 				// Chart info is checked only once the current point passes Valid().
-				bool valid2 = this.VerifChartInfo();
-				if (valid2)
+				bool chartInfoValid = this.VerifChartInfo();
+				if (chartInfoValid)
 				{
 					try
 					{
 						// The sounding datum is passed as SelectedIndex, not text, so the order of
 						// the cbSounding items must stay as it is. Geodetic datum and unit are
 						// passed as text.
-						difile = new BSBFile.BSBFile(this.tbCopyright.Text, this.tbName.Text,
+						bsbFile = new BSBFile.BSBFile(this.tbCopyright.Text, this.tbName.Text,
 							this.tbChartNumber.Text, this.displayRaster.GetImageWidth(), 
 							this.displayRaster.GetImageHeight(), Convert.ToInt16(this.numDrawing.Value),
 							this.tbScale.Text, this.cbGeo.Text, this.cbUnit.Text, this.cbSounding.SelectedIndex,
 							this.tbEdition.Text, this.tbRelease.Text, myRecordedCoordinates, nbPoint);
 						// The template is written before the dialog opens. It is deleted below
 						// whether the dialog is cancelled or CreateKapFile throws.
-						nameKap = difile.WriteTemplateKap();
+						headerKapFile = bsbFile.WriteTemplateKap();
 						SaveFileDialog saveAsImageFile = new SaveFileDialog();
 						saveAsImageFile.Filter = "Image (*.kap)|*.kap";
 						saveAsImageFile.FilterIndex = 1;
 						saveAsImageFile.FileName = Path.GetFileNameWithoutExtension(this.fileNameImage);
 						if (saveAsImageFile.ShowDialog() == DialogResult.OK)
 						{
-							nameFile = this.displayRaster.ChangeRasterFormat();
-							name = saveAsImageFile.FileName;
-							difile.CreateKapFile(nameKap, nameFile, name);
+							tifFile = this.displayRaster.ChangeRasterFormat();
+							kapFile = saveAsImageFile.FileName;
+							bsbFile.CreateKapFile(headerKapFile, tifFile, kapFile);
 						}
 						saveAsImageFile.Dispose();
 					}
@@ -1237,8 +1233,8 @@ namespace RasterChart2BSB
 					{
 						MessageBox.Show(ex.ToString(),"Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					}
-					if (nameKap != null)
-						File.Delete(nameKap);
+					if (headerKapFile != null)
+						File.Delete(headerKapFile);
 				}
 			}
 			else
@@ -1268,7 +1264,7 @@ namespace RasterChart2BSB
 					bool valid = coord.Valid();
 					if (valid)
 					{
-						bool valid2 = true;
+						bool validCoord = true;
 						if (nbPoint > 1)
 						{
 							for (int i=0; i<nbPoint; i++)
@@ -1281,12 +1277,12 @@ namespace RasterChart2BSB
 								// The slot being left holds the edited point itself.
 								if (i == numPointOldPosition - 1)
 									continue;
-								valid2 = coord.VerifCorrespondence(myRecordedCoordinates[i]);
-								if (!valid2)
+								validCoord = coord.VerifCorrespondence(myRecordedCoordinates[i]);
+								if (!validCoord)
 									break;
 							}
 						}
-						if (valid2)
+						if (validCoord)
 						{
 							// The edited form is stored into the slot being left
 							// (numPointOldPosition), and only then is the newly selected slot
@@ -1297,17 +1293,16 @@ namespace RasterChart2BSB
 							this.tbLong.Text = myRecordedCoordinates[pos-1].GetLongitude();
 							this.cbEW.Text = myRecordedCoordinates[pos-1].GetRefLong();
 							this.cbNS.Text = myRecordedCoordinates[pos-1].GetRefLat();
-							int [] chunkSize=new int[2];
-							chunkSize = myRecordedCoordinates[pos-1].GetPos();
+							int[] pixelPos = myRecordedCoordinates[pos-1].GetPos();
 							// hasBeenClicked stops numPixX/numPixY ValueChanged from redrawing
 							// while both values are set. Without it the cross would be drawn at
 							// the new X with the old Y.
 							this.hasBeenClicked = true;
-							this.numPixX.Value = chunkSize[0];
-							this.numPixY.Value = chunkSize[1];
+							this.numPixX.Value = pixelPos[0];
+							this.numPixY.Value = pixelPos[1];
 							this.hasBeenClicked = false;
-							this.displayRaster.MoveRaster(chunkSize);
-							this.displayRaster.displayCrossSurrounded(chunkSize[0],chunkSize[1], pos);
+							this.displayRaster.MoveRaster(pixelPos);
+							this.displayRaster.displayCrossSurrounded(pixelPos[0],pixelPos[1], pos);
 							this.displayRaster.DisplayPoints(this.myRecordedCoordinates, pos-1);
 						}
 						else
