@@ -116,13 +116,11 @@ namespace Coordinates
             {
                 point = Regex.Replace(point, @"\.", separator);
 
-				string[] tableau = new string[1];
+				string[] tableau;
 				// Either "45°30'" split on '°' gives ["45","30'"], or "45 30" split on ' ' gives
 				// ["45","30"]; the length check below rejects inputs that split into more than two
 				// parts.
-				tableau = Regex.Split(point, " ");
                 int index = point.IndexOf("°");
-                Console.WriteLine(index);
                 if (index != -1) tableau = point.Split('°');
                 else tableau = point.Split(' ');
 
@@ -147,20 +145,15 @@ namespace Coordinates
                 point = Regex.Replace(point, @"\.", separator);
 
                 string[] tableau = new string[3];
-                string[] tableauDeg = new string[2];
                 int index1 = point.IndexOf("°");
 
                 if (index1 != -1)
                 {
-                    tableauDeg = point.Split('°');
-                    string[] tableauMinSec = new string[1];
+                    string[] tableauDeg = point.Split('°');
                     // For "30'15''" this split gives ["30","15","",""] and for "30 15" ["30","15"],
                     // so the seconds value is always at index 1.
-                    tableauMinSec = tableauDeg[1].Split('\'', ' ');
+                    string[] tableauMinSec = tableauDeg[1].Split('\'', ' ');
 
-                    Console.WriteLine(tableau[0]);
-                    Console.WriteLine(tableau[1]);
-                    Console.WriteLine(tableau[2]);
                     tableau[0] = tableauDeg[0];
                     tableau[1] = tableauMinSec[0];
                     tableau[2] = tableauMinSec[1];
@@ -219,8 +212,7 @@ namespace Coordinates
 
                 point = Regex.Replace(point, @"\.", separator);
 
-                string[] tableau = new string[1];
-                tableau = Regex.Split(point, " ");
+                string[] tableau;
                 int index = point.IndexOf("°");
                 if (index != -1) tableau = point.Split('°');
                 else tableau = point.Split(' ');
@@ -245,14 +237,12 @@ namespace Coordinates
                 point = Regex.Replace(point, @"\.", separator);
 
                 string[] tableau = new string[3];
-                string[] tableauDeg = new string[2];
                 int index1 = point.IndexOf("°");
 
                 if (index1 != -1)
                 {
-                    tableauDeg = point.Split('°');
-                    string[] tableauMinSec = new string[1];
-                    tableauMinSec = tableauDeg[1].Split('\'', ' ');
+                    string[] tableauDeg = point.Split('°');
+                    string[] tableauMinSec = tableauDeg[1].Split('\'', ' ');
 
                     tableau[0] = tableauDeg[0];
                     tableau[1] = tableauMinSec[0];
@@ -320,8 +310,7 @@ namespace Coordinates
             int nb = 1;
 
             string[] tableauMinSec = new string[2];
-            string[] tableauDeg = new string[2];
-            tableauDeg = coord.Split('°');
+            string[] tableauDeg = coord.Split('°');
             int index = tableauDeg[1].IndexOf('\'');
             if (index != -1)
             {
@@ -379,10 +368,8 @@ namespace Coordinates
         public Boolean VerifCorrespondence(Coordinates myPoint)
         {
             Boolean correct = true;
-            int[] posMyCoord = new int[2];
-            posMyCoord = this.GetPos();
-            int[] posCoord = new int[2];
-            posCoord = myPoint.GetPos();
+            int[] posMyCoord = this.GetPos();
+            int[] posCoord = myPoint.GetPos();
 
             // Both points must already have passed Valid, because ConvertInDeg relies on the
             // rewritten canonical text.
